@@ -17,8 +17,11 @@ namespace Examples
         case "lexicon":
           Lexicon();
           return 0;
+        case "testrunner":
+          TestRunnerExample.Run();
+          return 0;
         default:
-          Console.Error.WriteLine("Usage: Examples.exe lexicon");
+          Console.Error.WriteLine("Usage: Examples.exe lexicon|testrunner");
           return 2;
       }
     }

@@ -18,6 +18,8 @@ namespace JetBrains.Util
 
     public string FullPath { get { return myFullPath; } }
 
+    public FileSystemPath Directory { get { return new FileSystemPath(Path.GetDirectoryName(myFullPath)); } }
+
     public bool ExistsFile { get { return File.Exists(myFullPath); } }
 
     public byte[] ReadAllBytes()
