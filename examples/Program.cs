@@ -20,8 +20,11 @@ namespace Examples
         case "testrunner":
           TestRunnerExample.Run();
           return 0;
+        case "installer":
+          InstallerExample.Run();
+          return 0;
         default:
-          Console.Error.WriteLine("Usage: Examples.exe lexicon|testrunner");
+          Console.Error.WriteLine("Usage: Examples.exe lexicon|testrunner|installer");
           return 2;
       }
     }

@@ -45,6 +45,14 @@ namespace JetBrains.Util
       return node.SelectSingleNode(xpath) as XmlElement;
     }
   }
+
+  public static class AssemblyUtil
+  {
+    public static FileSystemPath GetPath(this System.Reflection.Assembly assembly)
+    {
+      return new FileSystemPath(assembly.Location);
+    }
+  }
 }
 
 namespace JetBrains.Profiler.Util
