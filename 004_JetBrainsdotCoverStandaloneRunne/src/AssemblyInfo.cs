@@ -14,7 +14,7 @@ using JetBrains.Annotations;
 
 // Provide internal visibility for unit-tests and visual designer.
 #if !NO_INTERNALS
-[assembly: InternalsVisibleTo("dotCover.Tests, PublicKey=" + JetBrains.Build.AssemblyInfo.PublicKey)]
+[assembly: InternalsVisibleTo("dotCover.Tests, PublicKey=" + AssemblyInfo.PublicKey)]
 #endif
 internal class AssemblyInfo
 {

@@ -109,8 +109,7 @@ namespace JetBrains.DotTrace.ConsoleApplication
     public void Run()
     {
       var dispatcher = new JetDispatcher();
-      var hostManager = new HostManager(new ProfileGroup("Standalone application"), new ProfileGroup(".NET process"),
-        new ProfileGroup("Windows service"), new ProfileGroup("IIS web application"));
+      var hostManager = HostManager.CreateDefault();
       ShellComposition.Compose(ShellComposition.ComponentTypes(myDescriptor.ComponentAssemblies, myConfiguration),
         myLifetime, dispatcher, myCommandLine, myConsoleApplication, myDescriptor, hostManager,
         new ConsoleConfigurator(hostManager), new ProductConfigurations(false), new ProductSettingsLocation(),

@@ -52,6 +52,31 @@ namespace JetBrains.DataFlow
     }
   }
 
+  /// <summary>
+  /// Calls what was advised on it while the lifetime given with it lasts.
+  /// </summary>
+  public class Signal
+  {
+    private readonly List<Action> myHandlers = new List<Action>();
+
+    public void Advise(Lifetime lifetime, Action handler)
+    {
+      myHandlers.Add(handler);
+      lifetime.AddAction(() => myHandlers.Remove(handler));
+    }
+
+    public void Fire()
+    {
+      foreach (var handler in myHandlers.ToArray())
+        handler();
+    }
+  }
+
+  public class Property<T>
+  {
+    public T Value { get; set; }
+  }
+
   public static class Lifetimes
   {
     public static LifetimeDefinition Define(Lifetime parent)

@@ -178,6 +178,7 @@ namespace JetBrains.Application
 
   public interface IShellLocks
   {
+    ReentrancyGuard ReentrancyGuard { get; }
   }
 }
 

@@ -1,5 +1,6 @@
 // Stand-in for the platform's threading (JetBrains.Threading): queued jobs run one by one on the
 // dispatcher's own thread until shutdown is requested; a job whose lifetime has ended is dropped.
+// The reentrancy guard queues an action asked for while another one it runs is under way.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,38 @@ namespace JetBrains.Threading
   {
     JetDispatcher Dispatcher { get; }
     void Queue(Lifetime lifetime, string name, Action action);
+    void QueueAt(Lifetime lifetime, string name, TimeSpan delay, Action action);
+  }
+
+  /// <summary>
+  /// Runs an action at once, unless the thread is already inside one it runs: then the action is
+  /// queued and runs after that one ends.
+  /// </summary>
+  public sealed class ReentrancyGuard
+  {
+    [ThreadStatic] private static ReentrancyGuard ourCurrent;
+
+    private readonly Queue<Action> myQueue = new Queue<Action>();
+    private bool myExecuting;
+
+    public static ReentrancyGuard Current { get { return ourCurrent ?? (ourCurrent = new ReentrancyGuard()); } }
+
+    public void ExecuteOrQueue(string name, Action action)
+    {
+      myQueue.Enqueue(action);
+      if (myExecuting)
+        return;
+      myExecuting = true;
+      try
+      {
+        while (myQueue.Count > 0)
+          myQueue.Dequeue()();
+      }
+      finally
+      {
+        myExecuting = false;
+      }
+    }
   }
 
   public sealed class JetDispatcher : IThreading

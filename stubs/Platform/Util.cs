@@ -18,6 +18,11 @@ namespace JetBrains.Util
 
     public string FullPath { get { return myFullPath; } }
 
+    public static FileSystemPath Parse(string path)
+    {
+      return new FileSystemPath(Path.GetFullPath(path));
+    }
+
     public FileSystemPath Directory { get { return new FileSystemPath(Path.GetDirectoryName(myFullPath)); } }
 
     public bool ExistsFile { get { return File.Exists(myFullPath); } }
@@ -85,6 +90,11 @@ namespace JetBrains.Annotations
 
   [AttributeUsage(AttributeTargets.All)]
   public sealed class CanBeNullAttribute : Attribute
+  {
+  }
+
+  [AttributeUsage(AttributeTargets.Assembly)]
+  public sealed class NotNullByDefaultAttribute : Attribute
   {
   }
 }

@@ -46,6 +46,15 @@ namespace JetBrains.Profiler.Host
     }
 
     public IList<ProfileGroup> Groups { get { return myGroups; } }
+
+    /// <summary>
+    /// The application types of the host on this machine.
+    /// </summary>
+    public static HostManager CreateDefault()
+    {
+      return new HostManager(new ProfileGroup("Standalone application"), new ProfileGroup(".NET process"),
+        new ProfileGroup("Windows service"), new ProfileGroup("IIS web application"));
+    }
   }
 
   public interface INamingProvider

@@ -109,37 +109,3 @@ namespace JetBrains.Metadata.Reader.API
     }
   }
 }
-
-namespace JetBrains.Threading
-{
-  /// <summary>
-  /// Runs an action at once, unless the thread is already inside one it runs: then the action is
-  /// queued and runs after that one ends.
-  /// </summary>
-  public sealed class ReentrancyGuard
-  {
-    [ThreadStatic] private static ReentrancyGuard ourCurrent;
-
-    private readonly Queue<Action> myQueue = new Queue<Action>();
-    private bool myExecuting;
-
-    public static ReentrancyGuard Current { get { return ourCurrent ?? (ourCurrent = new ReentrancyGuard()); } }
-
-    public void ExecuteOrQueue(string name, Action action)
-    {
-      myQueue.Enqueue(action);
-      if (myExecuting)
-        return;
-      myExecuting = true;
-      try
-      {
-        while (myQueue.Count > 0)
-          myQueue.Dequeue()();
-      }
-      finally
-      {
-        myExecuting = false;
-      }
-    }
-  }
-}
