@@ -102,6 +102,7 @@ namespace Tests
       var run = new UnitTestRun("run-1", null);
       var host = new RecordingHost(new UnitTestLaunch("launch-1", run)) {Accept = false};
       host.Run("tcp://here", run);
+      Assert.Equal(new[] {"refused"}, host.Calls);
       Assert.Equal(UnitTestRunStatus.Completed, run.RunStatus);
     }
 
@@ -183,6 +184,8 @@ namespace Tests
       {
         if (Accept)
           action(this);
+        else
+          Calls.Add("refused");
         return Accept;
       }
 

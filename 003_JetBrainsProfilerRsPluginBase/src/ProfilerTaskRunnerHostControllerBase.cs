@@ -52,10 +52,12 @@ namespace JetBrains.Profiler.RsPluginBase
       BeforeExecutionStarted();
       EnsureFirstRunInitializationPerformed();
       var taskRunnerPath = GetTaskRunnerPathForRun(run);
-      // When the group was not announced the run is marked stopped here, yet execution still goes
-      // on to the facade calls below, so a run may receive Stopped more than once.
+      // When the group was not announced the run is marked stopped and is not executed.
       if (!myLaunchInitialized)
+      {
         run.Stopped();
+        return;
+      }
       var metroRunController = run.RunController as IMetroRunController;
       if (metroRunController != null)
       {
