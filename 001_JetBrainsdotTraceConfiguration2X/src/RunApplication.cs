@@ -52,13 +52,13 @@ namespace JetBrains.dotTrace.Configuration2Xml
     /// <summary>
     /// Runs the action as a queued job tied to myLifetime rather than inside the constructor.
     /// </summary>
-    private void Run([NotNull] Action F)
+    private void Run([NotNull] Action action)
     {
       myThreading.Queue(myLifetime, "Run Application", () =>
                                                          {
                                                            try
                                                            {
-                                                             F();
+                                                             action();
                                                            }
                                                            finally
                                                            {

@@ -17,8 +17,8 @@ namespace dotMemory.Analytics.Lexicon
     private readonly BLL.Interface.Lexic.MetricGroup myApplicationVersionGroup = new BLL.Interface.Lexic.MetricGroup("Application Version", "APPV");
 
     private readonly BLL.Interface.Lexic.MetricGroup mySnapshotMetricGroup = new BLL.Interface.Lexic.MetricGroup("Snapshot Id", "SID");
-    private readonly BLL.Interface.Lexic.MetricGroup myCompariosnMetricGroup = new BLL.Interface.Lexic.MetricGroup("Comparison Id", "CID");
-    private readonly BLL.Interface.Lexic.MetricGroup myInsatallationIdGroup = new BLL.Interface.Lexic.MetricGroup("Installation Id", "IID");
+    private readonly BLL.Interface.Lexic.MetricGroup myComparisonMetricGroup = new BLL.Interface.Lexic.MetricGroup("Comparison Id", "CID");
+    private readonly BLL.Interface.Lexic.MetricGroup myInstallationIdGroup = new BLL.Interface.Lexic.MetricGroup("Installation Id", "IID");
 
     /// <summary>
     /// Metric codes follow the same rule: the short second argument is the stored identifier, while
@@ -31,7 +31,7 @@ namespace dotMemory.Analytics.Lexicon
     private readonly BLL.Interface.Lexic.Metric myPathsToRootsTimeMetric = new BLL.Interface.Lexic.Metric("Object Paths to Roots Time", "Ob_PTRT");
     private readonly BLL.Interface.Lexic.Metric mySetToSetPathsTimeMetric = new BLL.Interface.Lexic.Metric("Set to Set Paths Time", "SS_PT");
     private readonly BLL.Interface.Lexic.Metric myPlainAllocationsTimeMetric = new BLL.Interface.Lexic.Metric("Object Set Plain Allocations Time", "OS_PAT");
-    private readonly BLL.Interface.Lexic.Metric myBactraceAllocationsTimeMetric = new BLL.Interface.Lexic.Metric("Object Set Backtrace Allocations Time", "OS_BAT");
+    private readonly BLL.Interface.Lexic.Metric myBacktraceAllocationsTimeMetric = new BLL.Interface.Lexic.Metric("Object Set Backtrace Allocations Time", "OS_BAT");
     private readonly BLL.Interface.Lexic.Metric myTreeAllocationsTimeMetric = new BLL.Interface.Lexic.Metric("Object Set Tree Allocations Time", "OS_TAT");
     private readonly BLL.Interface.Lexic.Metric myTrafficByFunctionTimeMetric = new BLL.Interface.Lexic.Metric("Traffic By Function Time", "Trf_BFT");
     private readonly BLL.Interface.Lexic.Metric myTrafficByClassTimeMetric = new BLL.Interface.Lexic.Metric("Traffic By Class Time", "Trf_BCT");
@@ -106,7 +106,7 @@ namespace dotMemory.Analytics.Lexicon
 
     public BLL.Interface.Lexic.MetricGroup GetComparisonGroup()
     {
-      return myCompariosnMetricGroup;
+      return myComparisonMetricGroup;
     }
 
     public BLL.Interface.Lexic.MetricGroup GetApplicationVersionGroup()
@@ -116,7 +116,7 @@ namespace dotMemory.Analytics.Lexicon
 
     public BLL.Interface.Lexic.MetricGroup GetInstallationIdGroup()
     {
-      return myInsatallationIdGroup;
+      return myInstallationIdGroup;
     }
 
     public BLL.Interface.Lexic.Metric GetRAMConsumedMetric()
@@ -161,7 +161,7 @@ namespace dotMemory.Analytics.Lexicon
 
     public BLL.Interface.Lexic.Metric GetBacktraceAllocationsTimeMetric()
     {
-      return myBactraceAllocationsTimeMetric;
+      return myBacktraceAllocationsTimeMetric;
     }
 
     public BLL.Interface.Lexic.Metric GetTreeAllocationsTimeMetric()
